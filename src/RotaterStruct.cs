@@ -1,0 +1,10 @@
+public struct RotaterStruct {
+
+    public int Left {
+        get; set;
+    }
+
+    public int Right {
+        get; set;
+    }
+}

@@ -1,0 +1,10 @@
+public struct SliderStruct {
+
+    public int Left {
+        get; set;
+    }
+
+    public int Right {
+        get; set;
+    }
+}
