@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -48,6 +49,27 @@ public abstract class GameTest : IDisposable
         Engine.KeyDown(key);
         Run(seconds);
         Engine.KeyUp(key);
+    }
+
+    /// <summary>Runs frames in real time, as network answers need, until the condition holds.</summary>
+    protected static void RunUntil(Func<bool> condition, float seconds = 10f)
+    {
+        var end = DateTime.Now.AddSeconds(seconds);
+        while (!condition() && DateTime.Now < end)
+        {
+            Engine.Frame(kDeltaTime);
+            System.Threading.Thread.Sleep(10);
+        }
+        Assert.True(condition());
+    }
+
+    /// <summary>Starts the stand-in of the game's web service and master server (stubs/Server).</summary>
+    protected static Process StartService(string version)
+    {
+        var service = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Server.dll")}\" {version}")
+            { RedirectStandardOutput = true });
+        service.StandardOutput.ReadLine();
+        return service;
     }
 
     protected static bool Shows(string text) => Engine.Drawn.Any(line => line.Contains(text));

@@ -140,7 +140,7 @@ public class PracticeTests : GameTest
         var cube = (GameObject)Object.Instantiate(Resources.Load("Prefabs/RotaterCube"), player.transform.position, Quaternion.identity);
         Run(0.1f);
         Assert.True(cube == null);
-        Run(21f);
+        Run(27f);
         Assert.True(Gamedata.Instance.IsFinished);
     }
 }

@@ -252,7 +252,7 @@ namespace UnityEngine
 
     public sealed class WWW
     {
-        static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(10), DefaultRequestHeaders = { ConnectionClose = true } };
         readonly Task _request;
 
         public string text { get; private set; } = string.Empty;
