@@ -1,5 +1,5 @@
 // The host: registers the levels, starts level 0 (or the level given as the first argument) and runs
-// the frames, about 30 a second, reading commands from standard input and printing what the GUI draws.
+// the frames, about 60 a second, reading commands from standard input and printing what the GUI draws.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -24,7 +24,7 @@ string[] held = new string[0];
 string printed = null;
 while (Engine.Running)
 {
-    Thread.Sleep(Math.Max(0, (int)((last + 1 / 30.0 - clock.Elapsed.TotalSeconds) * 1000)));
+    Thread.Sleep(Math.Max(0, (int)((last + 1 / 60.0 - clock.Elapsed.TotalSeconds) * 1000)));
     double now = clock.Elapsed.TotalSeconds, deltaTime = Math.Min(now - last, 0.1);
     last = now;
     string[] pressed = new string[0];
