@@ -74,12 +74,10 @@ public class NetworkTests : GameTest
         var fullHost = new TcpListener(IPAddress.Loopback, 0);
         fullHost.Start();
         int fullPort = ((IPEndPoint)fullHost.LocalEndpoint).Port;
-        using var master = new TcpClient("127.0.0.1", 23466);
-        var register = new StreamWriter(master.GetStream()) { AutoFlush = true };
-        register.WriteLine($"REGISTER SimultaneousNetworkHost {fullPort} 2 Full");
-        register.WriteLine("REGISTER SimultaneousNetworkHost 9 1 Gone");
-        using var second = new TcpClient("127.0.0.1", 23466);
-        new StreamWriter(second.GetStream()) { AutoFlush = true }.WriteLine("REGISTER SimultaneousNetworkHost 9 1 Gone");
+        using var full = new TcpClient("127.0.0.1", 23466);
+        new StreamWriter(full.GetStream()) { AutoFlush = true }.WriteLine($"REGISTER SimultaneousNetworkHost {fullPort} 2 Full");
+        using var gone = new TcpClient("127.0.0.1", 23466);
+        new StreamWriter(gone.GetStream()) { AutoFlush = true }.WriteLine("REGISTER SimultaneousNetworkHost 9 1 Gone");
 
         OpenNetworkChallenge("Ann", 10, 300);
         RunUntil(() => Shows("no game available, waiting for player"));

@@ -68,7 +68,7 @@ public class PracticeTests : GameTest
     }
 
     [Fact]
-    public void TutorialNeedsTwoSecondsOrReturnBeforeAKeySkipsIt()
+    public void TutorialIsSkippedByAKeyAfterTwoSecondsOrAtOnceByReturn()
     {
         StartPractice(0);
         Run(1f);
@@ -77,6 +77,11 @@ public class PracticeTests : GameTest
         Run(1.1f);
         Press("q");
         Assert.False(Shows("Press Q and E"));
+        Assert.True(Gamedata.Instance.IsRunning);
+
+        Run(10f);
+        Assert.True(Shows("Press W S and UP DOWN"));
+        Press("return");
         Assert.True(Gamedata.Instance.IsRunning);
     }
 

@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum NetworkConnectionError { NoError, CreateSocketOrThreadFailure, ConnectionFailed, TooManyConnectedPlayers }
+    public enum NetworkConnectionError { NoError, CreateSocketOrThreadFailure, ConnectionFailed }
 
     public enum RPCMode { Others }
 
