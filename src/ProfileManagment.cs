@@ -155,7 +155,7 @@ public class ProfileManagment : MonoBehaviour
             {
                 yield return reload.Current;
             }
-            if (!WaitingForInet && InternetMessage == "ranks loaded")
+            if (InternetMessage == "ranks loaded")
             {
                 InternetMessage = "profile uploaded";
             }

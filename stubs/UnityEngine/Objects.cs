@@ -172,7 +172,7 @@ namespace UnityEngine
 
         public Material() { }
 
-        public Material(Material source)
+        internal Material(Material source)
         {
             name = source.name;
             color = source.color;
