@@ -266,17 +266,15 @@ namespace UnityEngine
         public static Object GetBuiltinResource(Type type, string path) => new Font { name = path };
     }
 
-    public class YieldInstruction { }
+    public sealed class WaitForFixedUpdate { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
