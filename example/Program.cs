@@ -70,7 +70,7 @@ while (Engine.Running)
             case "look":
                 foreach (var go in Engine.Live())
                     Console.WriteLine($"{go.name} {go.transform.position} scale {go.transform.localScale} rotation {go.transform.rotation.eulerAngles}" +
-                                      (go.renderer != null ? " " + go.renderer.material.color : string.Empty));
+                                      (go.renderer != null ? $" {go.renderer.material.color} {go.renderer.material.name}" : string.Empty));
                 break;
             case "quit":
                 Application.Quit();
