@@ -29,8 +29,8 @@ namespace UnityEngine
     {
         public string gameName;
         public int connectedPlayers;
-        public string[] ip;
-        public int port;
+        internal string[] ip;
+        internal int port;
     }
 
     public class NetworkView : Behaviour
@@ -257,7 +257,7 @@ namespace UnityEngine
 
         public string text { get; private set; } = string.Empty;
         public string error { get; private set; }
-        public bool isDone => _request.IsCompleted;
+        internal bool isDone => _request.IsCompleted;
 
         public WWW(string url) { _request = Fetch(() => _client.GetAsync(url)); }
 
