@@ -58,8 +58,10 @@ public class BoardController : ScriptableObject, InputType {
             didInit = false;
         }
 
-        _updateThread = new Thread(Run);
-        _updateThread.Start();
+        if (didInit) {
+            _updateThread = new Thread(Run);
+            _updateThread.Start();
+        }
 
         return didInit;
     }
@@ -179,6 +181,8 @@ public class BoardController : ScriptableObject, InputType {
 
             if (_hasLEDUpdate) UpdateLEDs();
         }
+
+        _stream.Close();
     }
 
     public void Shutdown() {

@@ -60,8 +60,8 @@ public class SliderGame : MonoBehaviour
 
         if (InputManager.Instance.UsingBoard)
         {
-            _sliderRight.transform.position = new Vector3(_sliderRight.transform.position.x, -1.5f + InputManager.Instance.Input.Slider.Right / 1000, 0f);
-            _sliderLeft.transform.position = new Vector3(_sliderLeft.transform.position.x, -2.5f + InputManager.Instance.Input.Slider.Left / 1000, 0f);
+            _sliderRight.transform.position = new Vector3(_sliderRight.transform.position.x, -1.5f + InputManager.Instance.Input.Slider.Right / 1000f, 0f);
+            _sliderLeft.transform.position = new Vector3(_sliderLeft.transform.position.x, -2.5f + InputManager.Instance.Input.Slider.Left / 1000f, 0f);
         }
         else
         {

@@ -162,7 +162,7 @@ public class StartScenes : MonoBehaviour {
     public IEnumerator PrepareButtonGame() {
         Application.LoadLevelAdditive(3);
         yield return new WaitForFixedUpdate();
-        SliderGameCam.pixelRect = new Rect(_width * 0.5f, _height*((1f-_titleBarSize)*0.5f),_width + 0.5f, _height * ((1f-_titleBarSize)*0.5f));
+        SliderGameCam.pixelRect = new Rect(_width * 0.5f, _height*((1f-_titleBarSize)*0.5f),_width * 0.5f, _height * ((1f-_titleBarSize)*0.5f));
         SliderGameCam.orthographicSize = 5.0f;
         foreach( Camera c in Camera.allCameras) {
             if (c.gameObject.name.Equals("ButtonGameCam")) {

@@ -65,6 +65,17 @@ public class BoardTests : GameTest
     }
 
     [Fact]
+    public void BoardSlidersPlaceTheSlidersBetweenWholeUnits()
+    {
+        WriteProfile("Sam", 0, 0);
+        Engine.Start(2);
+        Gamedata.Instance.IsRunning = true;
+        Run(0.1f);
+        Set("S1 1500, S2 2500");
+        RunUntil(() => Find("PlayerSliderRight").transform.position.y == 0f && Find("PlayerSliderLeft").transform.position.y == 0f);
+    }
+
+    [Fact]
     public void PracticeOnTheBoardLightsTheLedOfEachGameAndClearsThemAtTheEnd()
     {
         WriteProfile("Sam", 0, 0);

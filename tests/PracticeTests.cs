@@ -45,6 +45,7 @@ public class PracticeTests : GameTest
         Assert.True(Find("PlayerSliderLeft").transform.position.y > -2.5f);
         RunDodging(10f);
         Assert.True(Shows("Press U I O and J K L"));
+        Assert.Equal(Screen.width * 0.5f, Camera.allCameras.Single(c => c.gameObject.name == "SliderGameCam").pixelRect.width);
         SkipTutorial();
         RunDodging(10f);
         Assert.True(Shows("Press A D and LEFT RIGHT"));
