@@ -12,7 +12,7 @@ public class Gamedata : MonoBehaviour
 
     #region Network
     public bool NetworkPlay { get; set; }
-    public bool EnemieLost { get; set; }
+    public bool EnemyLost { get; set; }
     public string EnemyName { get; set; }
     public int EnemyTime { get; set; }
     public int EnemyExperience { get; set; }
@@ -83,7 +83,7 @@ public class Gamedata : MonoBehaviour
 			GameTime += Time.deltaTime;
 		}
 
-        if (NetworkPlay && IsFinished && EnemieLost)
+        if (NetworkPlay && IsFinished && EnemyLost)
         {
             Application.LoadLevel(10);
         }
@@ -201,7 +201,7 @@ public class Gamedata : MonoBehaviour
     [RPC]
     private void SendLooseMessage(int enemyTime)
     {
-        EnemieLost = true;
+        EnemyLost = true;
         EnemyTime = enemyTime;
     }
     #endregion

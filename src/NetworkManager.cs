@@ -26,13 +26,13 @@ public class NetworkManager : MonoBehaviour
     private string _serverDescription;
     private GUIStyle _serverStyle;
     private bool _connectionError;
-    private bool _useNATPunchTrough;
+    private bool _useNATPunchThrough;
 
     //loading scene
     private bool _loaded;
 
     private bool _informationSent;
-    private bool _informationRecieved;
+    private bool _informationReceived;
 
     private NetworkState state = NetworkState.Unknown;
 
@@ -55,7 +55,7 @@ public class NetworkManager : MonoBehaviour
     {
         _loaded = false;
         _informationSent = false;
-        _informationRecieved = false;
+        _informationReceived = false;
         _connectionError = false;
         _currentServer = 0;
         state = NetworkState.Unknown;
@@ -63,9 +63,9 @@ public class NetworkManager : MonoBehaviour
         {
             MasterServer.port = 64000;
             MasterServer.ipAddress = ProfileManagment.Instance.LANIPAddress;
-            _useNATPunchTrough = false;
+            _useNATPunchThrough = false;
         }
-        else _useNATPunchTrough = !Network.HavePublicAddress();
+        else _useNATPunchThrough = !Network.HavePublicAddress();
 
         StartCoroutine(SearchForHosts());
     }
@@ -130,7 +130,7 @@ public class NetworkManager : MonoBehaviour
                 state = NetworkState.NetworkInitialized;
                 break;
             case NetworkState.SendInformation:
-                if (_informationRecieved && _informationSent)
+                if (_informationReceived && _informationSent)
                 {
                     state = NetworkState.InformationReceived;
                 }
@@ -198,7 +198,7 @@ public class NetworkManager : MonoBehaviour
     /// </summary>
     private void StartServer()
     {
-        NetworkConnectionError error = Network.InitializeServer(kMaxConnections, kPort, _useNATPunchTrough);
+        NetworkConnectionError error = Network.InitializeServer(kMaxConnections, kPort, _useNATPunchThrough);
 
         if (error.Equals(NetworkConnectionError.NoError))
         {
@@ -242,7 +242,7 @@ public class NetworkManager : MonoBehaviour
     {
         Gamedata.Instance.EnemyName = enemyName;
         Gamedata.Instance.EnemyExperience = enemyExperience;
-        _informationRecieved = true;
+        _informationReceived = true;
     }
 
     /// <summary>

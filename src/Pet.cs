@@ -32,7 +32,7 @@ public class Pet : MonoBehaviour
 	/// between 1 and 5 s.
 	/// </summary>
 	private float _specialEventTime = 1.0f;
-	private float _speciaEventTimeMin = 1.0f;
+	private float _specialEventTimeMin = 1.0f;
 	private float _specialEventTimeMax = 5.0f;
 	
 	private float _changeStateTime = 1;
@@ -109,7 +109,7 @@ public class Pet : MonoBehaviour
 		_camera = Camera.main;	
 		_petSpeed = Random.Range(_petSpeedMin, _petSpeedMax);
 		_changeStateTime = Random.Range(_changeStateTimeMin, _changeStateTimeMax);
-		_specialEventTime = Random.Range(_speciaEventTimeMin, _specialEventTimeMax);
+		_specialEventTime = Random.Range(_specialEventTimeMin, _specialEventTimeMax);
 
 		_level = Gamedata.Instance.UserLevel;
 		_currentEXP = Gamedata.Instance.CurrentExperience;
@@ -182,7 +182,7 @@ public class Pet : MonoBehaviour
 					_ismoving = true;
 				
 				
-					_specialEventTime = Random.Range(_speciaEventTimeMin, _specialEventTimeMax);
+					_specialEventTime = Random.Range(_specialEventTimeMin, _specialEventTimeMax);
 				}
 			
 				break;

@@ -82,7 +82,7 @@ public class Result : MonoBehaviour
         Gamedata.Instance.NetworkPlay = false;
         Gamedata.Instance.EnemyTime = 0;
         Gamedata.Instance.EnemyExperience = 0;
-        Gamedata.Instance.EnemieLost = false;
+        Gamedata.Instance.EnemyLost = false;
     }
 
     private void OnGUI()

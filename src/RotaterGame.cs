@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class RotaterGame : MonoBehaviour
 {
     private float _offsetX;
-    private float selectDelay;
+    private float _selectDelay;
     private float _minSelectDelay;
     private float _maxSelectDelay;
     private float _maxCubes;
@@ -17,7 +17,7 @@ public class RotaterGame : MonoBehaviour
     private float _height;
     private float _width;
 
-    private float _oldAscpect;
+    private float _oldAspect;
     private GameObject _player;
     private GameObject _rotaterCube;
     private GameObject _indicatorH;
@@ -27,7 +27,7 @@ public class RotaterGame : MonoBehaviour
 	void Start ()
     {
         _offsetX = transform.position.x;
-        _currentTime = selectDelay = 0f;
+        _currentTime = _selectDelay = 0f;
         _minSelectDelay = 2f;
         _maxSelectDelay = 6f;
         _maxCubes = 2;
@@ -44,10 +44,10 @@ public class RotaterGame : MonoBehaviour
 			}
 		}
 
-        _oldAscpect = _gameCamera.aspect;
+        _oldAspect = _gameCamera.aspect;
 
         _height = 2f * _gameCamera.orthographicSize;
-        _width = _height * _oldAscpect;
+        _width = _height * _oldAspect;
 
 
         _player = GameObject.CreatePrimitive(PrimitiveType.Cube);
@@ -81,10 +81,10 @@ public class RotaterGame : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        if (_oldAscpect != _gameCamera.aspect)
+        if (_oldAspect != _gameCamera.aspect)
         {
-            _oldAscpect = _gameCamera.aspect;
-            _width = _height * _oldAscpect;
+            _oldAspect = _gameCamera.aspect;
+            _width = _height * _oldAspect;
             _indicatorH.transform.localScale = new Vector3(_width, 0.05f, 0.001f);
 
             return;
@@ -122,10 +122,10 @@ public class RotaterGame : MonoBehaviour
         _currentTime += Time.deltaTime;
         if (_currentCubes < _maxCubes)
         {
-            if (_currentTime >= selectDelay)
+            if (_currentTime >= _selectDelay)
             {
                 _currentTime = 0f;
-                selectDelay = Random.Range(_minSelectDelay, _maxSelectDelay);
+                _selectDelay = Random.Range(_minSelectDelay, _maxSelectDelay);
                 Vector3 randomPosition = new Vector3(Random.Range(0f + _offsetX + 0.5f, _width + _offsetX - 0.5f) - _width / 2f , Random.Range(0.5f, _height - 0.5f) - _height / 2f, 0f);
 
                 GameObject cube = Instantiate(_rotaterCube, randomPosition, Quaternion.identity) as GameObject;

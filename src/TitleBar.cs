@@ -46,7 +46,7 @@ public class TitleBar : MonoBehaviour {
 		if(Gamedata.Instance.NetworkPlay)
 		{
 			string enemy = "playing against " + Gamedata.Instance.EnemyName;
-			if(Gamedata.Instance.EnemieLost)
+			if(Gamedata.Instance.EnemyLost)
 				enemy = Gamedata.Instance.EnemyName + " lost!";
 			GUI.Box(new Rect((Screen.width >> 1),0,(Screen.width >> 1) - 20 * Gamedata.Instance.ScreenScale.x, _titleBarSize.y), enemy, _networkStyle);
 		}
