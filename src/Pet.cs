@@ -55,9 +55,9 @@ public class Pet : MonoBehaviour
 	/// Spin rate in degrees per second for fly-and-rotate: it climbs from 200 until it passes 1888,
 	/// then falls back below 200.
 	/// </summary>
-	private float _rotationcounter = 200.0f;
-	private float _rotationtime = 1888.0f;
-	private bool _rotationbool;
+	private float _rotationSpeed = 200.0f;
+	private float _maxRotationSpeed = 1888.0f;
+	private bool _slowingRotation;
 	private bool _completerotation;
 	
 	/// <summary>
@@ -88,7 +88,7 @@ public class Pet : MonoBehaviour
 	/// <summary>
 	/// 0.8 s spent easing back upright after the last swing.
 	/// </summary>
-	private float _continue = 1.0f*8/10;
+	private float _uprightTime = 1.0f*8/10;
 	
 	private enum PetState
 	{
@@ -195,37 +195,37 @@ public class Pet : MonoBehaviour
 			
 				if(Vector3.Distance(transform.position, pos) < 0.2f)
 				{
-					if(!_rotationbool)
+					if(!_slowingRotation)
 					{
-						transform.Rotate(Vector3.up, Time.deltaTime * _rotationcounter, Space.World);
+						transform.Rotate(Vector3.up, Time.deltaTime * _rotationSpeed, Space.World);
 						// Multiplying by (1 + deltaTime) every frame grows the rate roughly
 						// exponentially, so 200 reaches 1888 in about 2.2 s; the (1 − deltaTime)
 						// decay takes about as long.
-						_rotationcounter = _rotationcounter + (_rotationcounter*Time.deltaTime);
+						_rotationSpeed = _rotationSpeed + (_rotationSpeed*Time.deltaTime);
 					
-						if(_rotationcounter > _rotationtime)
+						if(_rotationSpeed > _maxRotationSpeed)
 						{
-							_rotationbool = true;
+							_slowingRotation = true;
 						}
 					}
 					else
 					{
-						transform.Rotate(Vector3.up, Time.deltaTime *_rotationcounter, Space.World);
-						_rotationcounter = _rotationcounter - (_rotationcounter*Time.deltaTime);
+						transform.Rotate(Vector3.up, Time.deltaTime *_rotationSpeed, Space.World);
+						_rotationSpeed = _rotationSpeed - (_rotationSpeed*Time.deltaTime);
 					
-						if(_rotationcounter < 200)
+						if(_rotationSpeed < 200)
 						{
 							_completerotation = true;
 						}
 					}
 				
 					// Turning physics back on lets the pet drop from the spin height.
-					// _rotationcounter is left just under 200, so the next spin starts from there.
+					// _rotationSpeed is left just under 200, so the next spin starts from there.
 					if(_completerotation)
 					{
 						_currentState = PetState.moving;
 						_completerotation = false;
-						_rotationbool = false;
+						_slowingRotation = false;
 						rigidbody.isKinematic = false;
 					}
 				}
@@ -325,7 +325,7 @@ public class Pet : MonoBehaviour
 				
 				// After 0.8 s every camera-hit flag and the shake rate are restored, and the pet
 				// heads at once toward (2 × x, 0, −4 + scale z).
-				if(_currentStateTime > _continue)
+				if(_currentStateTime > _uprightTime)
 				{
 				 _hitcam = false;
 				_inPosToShake = false;

@@ -20,7 +20,7 @@ public class Result : MonoBehaviour
 
     private GUIStyle _titleStyle;
     private GUIStyle _textStyle;
-    private GUIStyle _senseless;
+    private GUIStyle _captionStyle;
 
     //box styles
     private GUIStyle _lineStyle;
@@ -107,8 +107,8 @@ public class Result : MonoBehaviour
         GUI.Label(new Rect(Screen.width * 0.5f + _offsetX, _titleSize.y + 2 * _textSize.y * 1.5f, Screen.width * 0.5f, _textSize.y), _enemyLevel.ToString(), _textStyle);
         GUI.Label(new Rect(Screen.width * 0.5f + _offsetX, _titleSize.y + 3 * _textSize.y * 1.5f, Screen.width * 0.5f, _textSize.y), _enemyTime.ToString(), _textStyle);
 
-        GUI.Label(new Rect(_offsetX, _titleSize.y + 2 * _textSize.y * 1.5f + _textSize.y * 0.25f, Screen.width * 0.5f, _textSize.y), "Level", _senseless);
-        GUI.Label(new Rect(_offsetX, _titleSize.y + 3 * _textSize.y * 1.5f + _textSize.y * 0.25f, Screen.width * 0.5f, _textSize.y), "Time", _senseless);
+        GUI.Label(new Rect(_offsetX, _titleSize.y + 2 * _textSize.y * 1.5f + _textSize.y * 0.25f, Screen.width * 0.5f, _textSize.y), "Level", _captionStyle);
+        GUI.Label(new Rect(_offsetX, _titleSize.y + 3 * _textSize.y * 1.5f + _textSize.y * 0.25f, Screen.width * 0.5f, _textSize.y), "Time", _captionStyle);
 
         _textStyle.alignment = TextAnchor.MiddleCenter;
         GUI.Label(new Rect(0, Screen.height - (Screen.height - (_titleSize.y + 4 * _textSize.y * 1.25f)) * 0.5f, Screen.width, _textSize.y), "You gain " + _gainedEXP + " Experience", _textStyle);
@@ -132,8 +132,8 @@ public class Result : MonoBehaviour
         _textStyle = new GUIStyle();
         _textStyle.fontSize = (int)(60 * Gamedata.Instance.ScreenScale.x);
 
-        _senseless = new GUIStyle();
-        _senseless.fontSize = (int)(30 * Gamedata.Instance.ScreenScale.x);
+        _captionStyle = new GUIStyle();
+        _captionStyle.fontSize = (int)(30 * Gamedata.Instance.ScreenScale.x);
     }
 
     private void getSizes()

@@ -18,7 +18,7 @@ public class Versus : MonoBehaviour
 	/// Set once the start delay has passed; while true, both cubes travel toward each other, and
 	/// contact clears it.
 	/// </summary>
-	private bool doit;
+	private bool _approaching;
 	/// <summary>
 	/// A set flag marks that cube as the loser; it keeps moving outward until it crosses x = 15 on
 	/// its side.
@@ -114,7 +114,7 @@ public class Versus : MonoBehaviour
 		createStyles();
 		getSizes();
 		
-		doit = false;
+		_approaching = false;
 		_weakL = false;
 		_weakR = false;
 		
@@ -132,12 +132,12 @@ public class Versus : MonoBehaviour
 			_startDelay += Time.deltaTime;
 			if(_startDelay > 2.0f)
 			{
-				doit = true;
+				_approaching = true;
 				_animationStarted = true;
 			}
 		}
 		
-		if(doit)
+		if(_approaching)
 		{
 			_currentTime += Time.deltaTime;
 			
@@ -162,7 +162,7 @@ public class Versus : MonoBehaviour
 		// the approach.
 		if(Vector3.Distance(_cubeL.transform.position, _cubeR.transform.position) <= (_cubeL.transform.localScale.x + _cubeR.transform.localScale.x)*0.5f)
 		{
-			doit = false;
+			_approaching = false;
 			
 			// Lower experience loses; equal experience sends both cubes away.
 			if(_currentEXPL < _currentEXPR)
