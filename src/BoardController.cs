@@ -54,7 +54,7 @@ public class BoardController : ScriptableObject, InputType {
             _stream.Open();
             didInit = _stream.IsOpen;
         }
-        catch (System.IO.IOException e) {
+        catch (System.IO.IOException) {
             didInit = false;
         }
 
@@ -71,12 +71,12 @@ public class BoardController : ScriptableObject, InputType {
         _receivedData = _stream.ReadLine(); //Receive data here!
         var state = Convert.ToInt32(_receivedData, 16);
 
-        _input.Button.SW1 = ((state & _buttonMask[0]) != 0) ? true : false;
-        _input.Button.SW2 = ((state & _buttonMask[1]) != 0) ? true : false;
-        _input.Button.SW3 = ((state & _buttonMask[2]) != 0) ? true : false;
-        _input.Button.SW4 = ((state & _buttonMask[3]) != 0) ? true : false;
-        _input.Button.SW5 = ((state & _buttonMask[4]) != 0) ? true : false;
-        _input.Button.SW6 = ((state & _buttonMask[5]) != 0) ? true : false;
+        _input.Button.SW1 = (state & _buttonMask[0]) != 0;
+        _input.Button.SW2 = (state & _buttonMask[1]) != 0;
+        _input.Button.SW3 = (state & _buttonMask[2]) != 0;
+        _input.Button.SW4 = (state & _buttonMask[3]) != 0;
+        _input.Button.SW5 = (state & _buttonMask[4]) != 0;
+        _input.Button.SW6 = (state & _buttonMask[5]) != 0;
 
         _input.Button.Array[0] = _input.Button.SW1;
         _input.Button.Array[1] = _input.Button.SW2;

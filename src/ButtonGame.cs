@@ -30,8 +30,8 @@ public class ButtonGame : MonoBehaviour
     public void Awake()
     {
         _showButtonOverlay = true;
-        _canGetButtonPenalty = new float[6];
-        for (int i = 0; i < 6; ++i)
+        _canGetButtonPenalty = new float[kCubeCount];
+        for (int i = 0; i < kCubeCount; ++i)
         {
             _canGetButtonPenalty[i] = 0.01f;
         }

@@ -128,7 +128,7 @@ public class Menu : MonoBehaviour {
 			string info = Gamedata.Instance.Username + ": level " + Gamedata.Instance.UserLevel + ", best time " + Gamedata.Instance.BestTime + "s";
 			_infoItemSize = _infoStyle.CalcSize(new GUIContent(info));
 			GUI.Label(new Rect(Screen.width - _infoItemSize.x - _menuOffsetX,_menuStartY + _menuItemSize.y, _infoItemSize.x, _infoItemSize.y), info, _infoStyle);
-			GUI.Label(new Rect(_menuOffsetX,titleBarHeight - _infoItemSize.y, _versionSize.x, _versionSize.y), "Version 1.52", _infoStyle);
+			GUI.Label(new Rect(_menuOffsetX,titleBarHeight - _infoItemSize.y, _versionSize.x, _versionSize.y), "Version " + Gamedata.kVersion, _infoStyle);
 			int defFontSize = _menuStyle.fontSize;
 			_menuStyle.fontSize = _infoStyle.fontSize;
 			_menuStyle.normal.textColor = Color.black;

@@ -77,10 +77,9 @@ public class Pet : MonoBehaviour
 	private float _startshakerate;
 	private float _shakerate = 33f;
 	/// <summary>
-	/// Evaluates to 0.94. Each swing multiplies the shake rate by it, so after 10 swings 33 drops
-	/// to about 17.8.
+	/// Each swing multiplies the shake rate by it, so after 10 swings 33 drops to about 17.8.
 	/// </summary>
-	private float _slowershakevalue = 1.0f*94/100;
+	private float _slowershakevalue = 0.94f;
 	private Quaternion _startRotation;
 	private Quaternion _endRotation;
 	private int _shakecounter = 0;
@@ -88,7 +87,7 @@ public class Pet : MonoBehaviour
 	/// <summary>
 	/// 0.8 s spent easing back upright after the last swing.
 	/// </summary>
-	private float _uprightTime = 1.0f*8/10;
+	private float _uprightTime = 0.8f;
 	
 	private enum PetState
 	{
@@ -380,8 +379,8 @@ public class Pet : MonoBehaviour
 	/// </summary>
 	private Vector3 calcScale(int level)
 	{
-		if(level > 100)
-			level = 100;
+		if(level > _levelMax)
+			level = _levelMax;
 		float f = ((_scaleMax - _scaleMin) / _levelMax) * (level == 0?1:level) + _scaleMin;
 		
 		return (Vector3.one * f);
@@ -393,11 +392,11 @@ public class Pet : MonoBehaviour
 	/// </summary>
 	private Color calcColor(int nextEXP, int prevEXP, int currentEXP)
 	{ //Alpha = 255 MAX and 60 Min
-		float a = ( (((float)(_alphaMax - _alphaMin)) / ((float)(nextEXP - prevEXP)) * ((currentEXP == 0?1:currentEXP) - ((float)prevEXP)) + ((float)_alphaMin)) / ((float)_alphaMax));
+		float a = ((float)(_alphaMax - _alphaMin) / (nextEXP - prevEXP) * ((currentEXP == 0?1:currentEXP) - (float)prevEXP) + _alphaMin) / _alphaMax;
 		
 		int level = Gamedata.Instance.CalculateLevel(currentEXP);
 		
-		if(level > 100)
+		if(level > _levelMax)
 			a = 1;
 		
 		if(level >= 0 && level < 25)

@@ -235,8 +235,8 @@ public class Versus : MonoBehaviour
 	/// </summary>
 	private Vector3 calcScale(int level)
 	{
-		if(level > 100)
-			level = 100;
+		if(level > _levelMax)
+			level = _levelMax;
 		float f = ((_scaleMax - _scaleMin) / _levelMax) * (level == 0?1:level) + _scaleMin;
 		
 		return (Vector3.one * f);
@@ -249,11 +249,11 @@ public class Versus : MonoBehaviour
 	/// </summary>
 	private Color calcColor(int nextEXP, int prevEXP, int currentEXP)
 	{ //Alpha = 255 MAX and 60 Min
-		float a = ( (((float)(_alphaMax - _alphaMin)) / ((float)(nextEXP - prevEXP)) * ((currentEXP == 0?1:currentEXP) - ((float)prevEXP)) + ((float)_alphaMin)) / ((float)_alphaMax));
+		float a = ((float)(_alphaMax - _alphaMin) / (nextEXP - prevEXP) * ((currentEXP == 0?1:currentEXP) - (float)prevEXP) + _alphaMin) / _alphaMax;
 		
 		int level = Gamedata.Instance.CalculateLevel(currentEXP);
 		
-		if(level > 100)
+		if(level > _levelMax)
 			a = 1;
 		
 		if(level >= 0 && level < 25)
