@@ -162,23 +162,23 @@ public class GlobalRanks : MonoBehaviour {
 			if(_ranksShown.Length > 0) {
 				
 				_scrollFieldHeight = _scrollHeight * _entryHeight * _ranksShown.Length;
-                int modifier = 0;
+                int row = 0;
 				foreach(string entry in _ranksShown) {
 					if(entry.Trim().Length == 0)
 						continue;
 				    string[] split = entry.Split(' ');
 			        _entryStyle.normal.textColor = Color.white;
                     _entryStyle.alignment = TextAnchor.MiddleRight;
-			        GUI.Label (new Rect(_offsetX, _scrollHeight * _entryHeight * modifier, _levelSize.x, _levelSize.y), (modifier+1).ToString() + ".", _entryStyle);
+			        GUI.Label (new Rect(_offsetX, _scrollHeight * _entryHeight * row, _levelSize.x, _levelSize.y), (row+1).ToString() + ".", _entryStyle);
 			        _entryStyle.normal.textColor = Color.black;
                     _entryStyle.alignment = TextAnchor.MiddleRight;
-			        GUI.Label (new Rect(_offsetX + _levelSize.x, _scrollHeight * _entryHeight*modifier, _levelSize.x, _levelSize.y), "" + Gamedata.Instance.CalculateLevel(int.Parse(split[2])), _entryStyle);
+			        GUI.Label (new Rect(_offsetX + _levelSize.x, _scrollHeight * _entryHeight*row, _levelSize.x, _levelSize.y), "" + Gamedata.Instance.CalculateLevel(int.Parse(split[2])), _entryStyle);
                     _entryStyle.alignment = TextAnchor.MiddleCenter;
-			        GUI.Label (new Rect(_offsetX + 2 * _levelSize.x, _scrollHeight * _entryHeight*modifier, _nameSize.x, _nameSize.y), split[0], _entryStyle);
+			        GUI.Label (new Rect(_offsetX + 2 * _levelSize.x, _scrollHeight * _entryHeight*row, _nameSize.x, _nameSize.y), split[0], _entryStyle);
                     _entryStyle.alignment = TextAnchor.MiddleRight;
-			        GUI.Label (new Rect(_offsetX + 2*_levelSize.x + _nameSize.x, _scrollHeight * _entryHeight*modifier, _levelSize.x, _levelSize.y), split[1], _entryStyle);    	
-			        GUI.Label (new Rect(2*_offsetX + _levelSize.x + _levelSize.x + _nameSize.x + _levelSize.x, _scrollHeight * _entryHeight*modifier, _expSize.x, _expSize.y), split[2], _entryStyle);
-			        modifier++;
+			        GUI.Label (new Rect(_offsetX + 2*_levelSize.x + _nameSize.x, _scrollHeight * _entryHeight*row, _levelSize.x, _levelSize.y), split[1], _entryStyle);    	
+			        GUI.Label (new Rect(2*_offsetX + _levelSize.x + _levelSize.x + _nameSize.x + _levelSize.x, _scrollHeight * _entryHeight*row, _expSize.x, _expSize.y), split[2], _entryStyle);
+			        row++;
 				}
 			}
 			GUI.EndScrollView();
